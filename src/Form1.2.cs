@@ -530,6 +530,79 @@ namespace DalteVel
         }
 
 
+        /// <summary>
+        /// Reads the board's support page. Its firmware date, in C's __DATE__ form, tells which web
+        /// interface takes the uploads, and its title whether it is a safety or beamswitch board.
+        /// </summary>
+        private bool FindFirmwareUpdateInterface()
+        {
+            CPUInfo.CurrentFirmwareWEBInterfaceForUpload = FirmwareUploadInterfaceVersion.Unknown;
+
+            annotate_loggers("Determining firmware upload interface");
+            DisplayLogMsgAndScroll(String.Format("Determining firmware upload interface ..."), true, false);
+
+            RC rc = GetOutputFromBatchFile(60000, ScriptdPath, "get_sn_from_support_page.bat", IPAddress + ":" + port);
+            if (RC.OK != rc)
+            {
+                DisplayErrMsgAndScroll("Return status from support page = " + rc, true, true);
+                return false;
+            }
+
+            string src = output.ToString();
+            string title = get_tag_value(src, "<HTML><HEAD><TITLE>", "</TITLE>");
+            isSafetyBoardCodebase = title.Contains("Safety");
+            isBeamswitchCodebase = title.Contains("Beamswitch");
+
+            // __DATE__ is always 11 characters, e.g. "Nov 18 2016" or "Feb  9 2016".
+            string date_tag = "<TR><TD>Firmware Date: <TD>";
+            int i = src.IndexOf(date_tag, StringComparison.CurrentCultureIgnoreCase) + date_tag.Length;
+            DateTime firmware_date;
+            if ((i < date_tag.Length) || (src.Length < i + 11) ||
+                !DateTime.TryParseExact(src.Substring(i, 11).Replace("  ", " 0"), "MMM dd yyyy",
+                    System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out firmware_date))
+            {
+                DisplayErrMsgAndScroll("No firmware date found on the support page", true, true);
+                return false;
+            }
+
+            if (firmware_date < new DateTime(2016, 2, 29))
+            {
+                CPUInfo.CurrentFirmwareWEBInterfaceForUpload = FirmwareUploadInterfaceVersion.LEGACY;
+            }
+            else if (firmware_date < new DateTime(2016, 11, 18))
+            {
+                CPUInfo.CurrentFirmwareWEBInterfaceForUpload = FirmwareUploadInterfaceVersion.V2016_FEB_29;
+            }
+            else
+            {
+                CPUInfo.CurrentFirmwareWEBInterfaceForUpload = FirmwareUploadInterfaceVersion.V2016_NOV_18;
+            }
+
+            DisplayLogMsgAndScroll(String.Format("Firmware date {0:MMM dd yyyy}, upload interface {1}", firmware_date, CPUInfo.CurrentFirmwareWEBInterfaceForUpload), true, true);
+            return true;
+        }
+
+
+        /// <summary>
+        /// Takes the board's upload status from the last script output: the whole status for the
+        /// log, and the count of "n bytes uploaded" when it gives one.
+        /// </summary>
+        private void GetFirmwareUploadStatus(ref string log, ref int bytes)
+        {
+            string uploadStatus = get_tag_value(output.ToString(), "id=upload_status value=\"", ">").Trim('"');
+            if (uploadStatus.Length > 0)
+            {
+                log = uploadStatus;
+            }
+
+            int idx = uploadStatus.IndexOf("bytes uploaded");
+            if (idx > 0)
+            {
+                Int32.TryParse(uploadStatus.Substring(0, idx).Trim(), out bytes);
+            }
+        }
+
+
         private bool is_314_552_codebase()
         {
             bool b = false;

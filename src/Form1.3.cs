@@ -506,6 +506,166 @@ namespace DalteVel
             }
         }
 
+        private readonly object logger_lock = new object();
+
+        /// <summary>
+        /// Appends a message to the log box, scrolled to its end, and to output_logger for
+        /// std_out.txt. Safe to call from the upgrade thread.
+        /// </summary>
+        private void DisplayLogMsgAndScroll(string msg, bool newLineBefore, bool newLineAfter)
+        {
+            append_to_log(msg, newLineBefore, newLineAfter, rtbLog.ForeColor);
+        }
+
+        /// <summary>
+        /// The same in red, also kept in errors_logger for std_err.txt.
+        /// </summary>
+        private void DisplayErrMsgAndScroll(string msg, bool newLineBefore, bool newLineAfter)
+        {
+            lock (logger_lock)
+            {
+                errors_logger.AppendLine(msg);
+            }
+            append_to_log(msg, newLineBefore, newLineAfter, Color.Red);
+        }
+
+        private void append_to_log(string msg, bool newLineBefore, bool newLineAfter, Color color)
+        {
+            string text = (newLineBefore ? Environment.NewLine : "") + msg + (newLineAfter ? Environment.NewLine : "");
+            lock (logger_lock)
+            {
+                output_logger.Append(text);
+            }
+            MethodInvoker M = delegate
+            {
+                Color previous_color = rtbLog.SelectionColor;
+                rtbLog.SelectionColor = color;
+                rtbLog.AppendText(text);
+                rtbLog.SelectionColor = previous_color;
+                rtbLog.ScrollToCaret();
+            };
+            append_on_ui_thread(M);
+        }
+
+        private void append_on_ui_thread(MethodInvoker M)
+        {
+            try
+            {
+                if (InvokeRequired)
+                {
+                    BeginInvoke(M);
+                }
+                else
+                {
+                    M();
+                }
+            }
+            catch
+            {
+                //continue despite windowing system calls when program closes
+            }
+        }
+
+        /// <summary>
+        /// Heads the following script output in both log files with the time and the step.
+        /// </summary>
+        private void annotate_loggers(string what)
+        {
+            string header = String.Format("{0}==== {1:yyyy-MM-dd HH:mm:ss} {2} ===={0}", Environment.NewLine, DateTime.Now, what);
+            lock (logger_lock)
+            {
+                output_logger.Append(header);
+                errors_logger.Append(header);
+            }
+        }
+
+        /// <summary>
+        /// Runs folder\script with the arguments in the working folder. Its standard output is
+        /// collected in output for the caller to parse; both streams go to the loggers and the
+        /// two output boxes. A script still running after timeout_ms is killed.
+        /// </summary>
+        private RC GetOutputFromBatchFile(int timeout_ms, string folder, string script, string arguments)
+        {
+            string path = Path.Combine(folder, script);
+            output = new StringBuilder();
+            if (!File.Exists(path))
+            {
+                DisplayErrMsgAndScroll("Script not found: " + path, true, true);
+                return RC.SCRIPT_NOT_FOUND;
+            }
+
+            Process process = new Process();
+            process.StartInfo.FileName = path;
+            process.StartInfo.Arguments = arguments;
+            process.StartInfo.WorkingDirectory = workingFolder;
+            process.StartInfo.UseShellExecute = false;
+            process.StartInfo.CreateNoWindow = true;
+            process.StartInfo.RedirectStandardOutput = true;
+            process.StartInfo.RedirectStandardError = true;
+            StringBuilder script_output = output;
+            process.OutputDataReceived += (sender, e) =>
+            {
+                if (null != e.Data)
+                {
+                    lock (logger_lock)
+                    {
+                        script_output.AppendLine(e.Data);
+                        output_logger.AppendLine(e.Data);
+                    }
+                    append_on_ui_thread(delegate { stdOutRichTextBox.AppendText(e.Data + Environment.NewLine); });
+                }
+            };
+            process.ErrorDataReceived += (sender, e) =>
+            {
+                if (null != e.Data)
+                {
+                    lock (logger_lock)
+                    {
+                        errors_logger.AppendLine(e.Data);
+                    }
+                    append_on_ui_thread(delegate { stdErrRichTextBox.AppendText(e.Data + Environment.NewLine); });
+                }
+            };
+
+            process.Start();
+            processId = process.Id;
+            processStarted = DateTime.Now;
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+
+            if (!process.WaitForExit(timeout_ms))
+            {
+                try
+                {
+                    process.Kill();
+                }
+                catch { }
+                DisplayErrMsgAndScroll(script + " timed out after " + timeout_ms / 1000 + " s", true, true);
+                return RC.SCRIPT_TIMEOUT;
+            }
+            // Waits for the last lines of both streams as well.
+            process.WaitForExit();
+
+            if (Enum.IsDefined(typeof(RC), process.ExitCode))
+            {
+                return (RC)process.ExitCode;
+            }
+            return RC.SCRIPT_ERROR_UNKNOWN;
+        }
+
+        /// <summary>
+        /// The number in the box, limited to min..max; text that is not a number gives min.
+        /// </summary>
+        private int getTextBoxInt(TextBox box, int min, int max)
+        {
+            int value;
+            if (!Int32.TryParse(box.Text, out value))
+            {
+                return min;
+            }
+            return Math.Max(min, Math.Min(max, value));
+        }
+
         /// <summary>
         /// Runs on a timer thread and only touches the log box through BeginInvoke. Each tick is
         /// one-shot and re-arms itself, so ticks never overlap.
@@ -958,6 +1118,57 @@ namespace DalteVel
                 {
                 }
             }
+        }
+
+        /// <summary>
+        /// Reads the suite file, an XML element Suite with the attributes Major, Minor and Revision
+        /// and an optional element per file, and checks that each named file is beside it.
+        /// Returns true when there is a problem, which is shown in the log.
+        /// </summary>
+        private bool VerifyUpgradeSuite()
+        {
+            try
+            {
+                XElement suite = XDocument.Load(ConfigFileName).Root;
+                SuiteMajor = (string)suite.Attribute("Major");
+                SuiteMinor = (string)suite.Attribute("Minor");
+                SuiteRevision = (string)suite.Attribute("Revision");
+                Bootloader = suite_file(suite, "Bootloader", out hasBootloader);
+                Firmware = suite_file(suite, "Firmware", out hasFirmware);
+                FPGA = suite_file(suite, "FPGA", out hasFPGA);
+                DictTable = suite_file(suite, "DictTable", out hasDictTable);
+                InitTable = suite_file(suite, "InitTable", out hasInitTable);
+                Clobber = suite_file(suite, "Clobber", out hasClobber);
+            }
+            catch (Exception e)
+            {
+                upgrade_message = "Unable to read the suite file " + ConfigFileName + ": " + e.Message;
+                DisplayErrMsgAndScroll(upgrade_message, true, true);
+                return true;
+            }
+
+            DisplayLogMsgAndScroll(String.Format("Software Suite Version:{0}.{1}.{2} from {3}", SuiteMajor, SuiteMinor, SuiteRevision, ConfigFileName), true, true);
+            foreach (string name in new string[] { Bootloader, Firmware, FPGA, DictTable, InitTable, Clobber })
+            {
+                if (null != name)
+                {
+                    if (!File.Exists(Path.Combine(sourceFolder, name)))
+                    {
+                        upgrade_message = "File <" + name + "> of the suite not found in " + sourceFolder;
+                        DisplayErrMsgAndScroll(upgrade_message, true, true);
+                        return true;
+                    }
+                    DisplayLogMsgAndScroll("  " + name, false, true);
+                }
+            }
+            return false;
+        }
+
+        private string suite_file(XElement suite, string element, out bool present)
+        {
+            XElement e = suite.Element(element);
+            present = (null != e);
+            return present ? e.Value.Trim() : null;
         }
 
         void start_upgrade_thread()

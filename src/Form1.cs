@@ -119,6 +119,63 @@ namespace DalteVel
         }
 
         /// <summary>
+        /// The LPC2000 valid user code checksum: the two's complement of the sum of the exception
+        /// vectors at 0x00 to 0x1C, leaving out the checksum's own word at 0x14.
+        /// </summary>
+        private int evaluateSignature(byte[] fileContentArray)
+        {
+            int sum = 0;
+            for (int offset = 0x00; offset <= 0x1C; offset += 4)
+            {
+                if (offset != USER_CODE_CHKSUM_OFFSET)
+                {
+                    sum += BitConverter.ToInt32(fileContentArray, offset);
+                }
+            }
+            return -sum;
+        }
+
+        /// <summary>
+        /// CRC-32 (reflected polynomial 0xEDB88320) over the whole image except the size stamp and
+        /// the CRC itself, the eight bytes from FILE_SIZE_OFFSET, so that repairing either stamp
+        /// does not change it.
+        /// </summary>
+        private uint crc_direct(byte[] fileContentArray)
+        {
+            uint crc = 0xFFFFFFFF;
+            for (int i = 0; i < fileContentArray.Length; i++)
+            {
+                if ((i >= FILE_SIZE_OFFSET) && (i < FILE_SIZE_OFFSET + 8))
+                {
+                    continue;
+                }
+                crc ^= fileContentArray[i];
+                for (int bit = 0; bit < 8; bit++)
+                {
+                    crc = (0 != (crc & 1)) ? ((crc >> 1) ^ 0xEDB88320) : (crc >> 1);
+                }
+            }
+            return crc ^ 0xFFFFFFFF;
+        }
+
+        /// <summary>
+        /// True when the description string at DESCRIPTION_STRING_OFFSET ends within length bytes;
+        /// otherwise its last byte is set to zero and false is returned.
+        /// </summary>
+        private bool check_for_null_termination(byte[] fileContentArray, int length)
+        {
+            for (int i = DESCRIPTION_STRING_OFFSET; i < DESCRIPTION_STRING_OFFSET + length; i++)
+            {
+                if (0 == fileContentArray[i])
+                {
+                    return true;
+                }
+            }
+            fileContentArray[DESCRIPTION_STRING_OFFSET + length - 1] = 0;
+            return false;
+        }
+
+        /// <summary>
         /// Maps a base port and a host number onto one port. For example, p=80 and h=25 give 8000 +
         /// 25 = 8025. For p=700 and h=10, 70000 % 60000 gives 10000, so the result is 10010. With h
         /// in the range 10 to 99, the result stays below 60100.

@@ -1,0 +1,3 @@
+#!/bin/sh
+# dict_upload2.bat <file> <ip:port> <attempts> <timeout s> <preserve|nopreserve>
+exec "$(dirname "$0")/upload.sh" dict_upload2.cgi "$@"

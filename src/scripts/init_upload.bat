@@ -1,0 +1,3 @@
+#!/bin/sh
+# init_upload.bat <file> <ip:port> <attempts> <timeout s> <preserve|nopreserve>
+exec "$(dirname "$0")/upload.sh" init_upload.cgi "$@"
