@@ -362,14 +362,20 @@ namespace DalteVel
 
                 string com_prefix = "com";
                 string com_port_name = COMPort.ToLower();
-                // COMPort must look like "COM<number>". Any other form makes Convert.ToInt32 throw
-                // here.
-                int com_port_number = Convert.ToInt32(com_port_name.Substring(com_prefix.Length));
+                // COMPort must look like "COM<number>", or be a Unix device path such as
+                // /dev/ttyUSB0. Any other form makes Convert.ToInt32 throw here.
+                bool unix_device = COMPort.StartsWith("/");
+                int com_port_number = unix_device ? 0 : Convert.ToInt32(com_port_name.Substring(com_prefix.Length));
                 // Windows opens COM10 and higher only through the device namespace. For example,
                 // COM12 becomes \\.\com12, while COM1 to COM9 are passed as they are.
                 if (com_port_number > 9)
                 {
                     com_port_name = String.Format("\\\\.\\{0}{1}", com_prefix, com_port_number);
+                }
+                // A Unix device keeps its own name, which is case sensitive.
+                if (unix_device)
+                {
+                    com_port_name = COMPort;
                 }
                 string erase_option = "";
                 // Wipe takes priority over erase-app when both boxes are checked.
