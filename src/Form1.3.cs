@@ -547,13 +547,17 @@ namespace DalteVel
             append_on_ui_thread(M);
         }
 
+        /// <summary>
+        /// Runs M on the UI thread and waits for it, so that the window is idle again before the
+        /// upgrade thread goes on, for instance to show a dialog of its own.
+        /// </summary>
         private void append_on_ui_thread(MethodInvoker M)
         {
             try
             {
                 if (InvokeRequired)
                 {
-                    BeginInvoke(M);
+                    Invoke(M);
                 }
                 else
                 {
@@ -603,6 +607,7 @@ namespace DalteVel
             process.StartInfo.RedirectStandardOutput = true;
             process.StartInfo.RedirectStandardError = true;
             StringBuilder script_output = output;
+            StringBuilder script_errors = new StringBuilder();
             process.OutputDataReceived += (sender, e) =>
             {
                 if (null != e.Data)
@@ -612,7 +617,6 @@ namespace DalteVel
                         script_output.AppendLine(e.Data);
                         output_logger.AppendLine(e.Data);
                     }
-                    append_on_ui_thread(delegate { stdOutRichTextBox.AppendText(e.Data + Environment.NewLine); });
                 }
             };
             process.ErrorDataReceived += (sender, e) =>
@@ -621,9 +625,19 @@ namespace DalteVel
                 {
                     lock (logger_lock)
                     {
+                        script_errors.AppendLine(e.Data);
                         errors_logger.AppendLine(e.Data);
                     }
-                    append_on_ui_thread(delegate { stdErrRichTextBox.AppendText(e.Data + Environment.NewLine); });
+                }
+            };
+            // The output boxes are filled once the script is over, from the calling thread, so
+            // that a script run from the UI thread (zip_files) cannot wait on it.
+            MethodInvoker show_script_output = delegate
+            {
+                lock (logger_lock)
+                {
+                    stdOutRichTextBox.AppendText(script_output.ToString());
+                    stdErrRichTextBox.AppendText(script_errors.ToString());
                 }
             };
 
@@ -640,11 +654,13 @@ namespace DalteVel
                     process.Kill();
                 }
                 catch { }
+                append_on_ui_thread(show_script_output);
                 DisplayErrMsgAndScroll(script + " timed out after " + timeout_ms / 1000 + " s", true, true);
                 return RC.SCRIPT_TIMEOUT;
             }
             // Waits for the last lines of both streams as well.
             process.WaitForExit();
+            append_on_ui_thread(show_script_output);
 
             if (Enum.IsDefined(typeof(RC), process.ExitCode))
             {
