@@ -514,7 +514,7 @@ namespace DalteVel
         /// </summary>
         private void DisplayLogMsgAndScroll(string msg, bool newLineBefore, bool newLineAfter)
         {
-            append_to_log(msg, newLineBefore, newLineAfter, rtbLog.ForeColor);
+            append_to_log(msg, newLineBefore, newLineAfter, SystemColors.WindowText);
         }
 
         /// <summary>
