@@ -10,7 +10,8 @@ scripts read and change. GET /state shows that state as JSON.
 import argparse, datetime, json, threading, urllib.parse
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
-UPLOADS = ('firmware', 'fpga', 'dict', 'init')
+# The pages each firmware interface serves in a plain and a "2" version.
+VERSIONED = ('firmware_upload', 'fpga_upload', 'dict_upload', 'init_upload', 'configure', 'reboot')
 FIELDS = ('ip', 'mask', 'gateway', 'hostname', 'dhcp')
 
 
@@ -35,10 +36,10 @@ class Board:
     def page(self, name):
         """The name without its ".cgi"/".cgx", or None when this board's interface lacks it:
         the FEB_29 firmware answers only the "2" pages, the others only the plain ones."""
-        base, dot, ext = name.partition('.')
-        if base.endswith('2') and base[:-1] in ('firmware_upload', 'fpga_upload', 'dict_upload', 'init_upload', 'configure', 'reboot'):
+        base = name.partition('.')[0]
+        if base.endswith('2') and base[:-1] in VERSIONED:
             return base[:-1] if self.interface() == 'V2016_FEB_29' else None
-        if base in ('firmware_upload', 'fpga_upload', 'dict_upload', 'init_upload', 'configure', 'reboot'):
+        if base in VERSIONED:
             return None if self.interface() == 'V2016_FEB_29' else base
         return name
 
