@@ -5,9 +5,12 @@ scripts read and change. GET /state shows that state as JSON.
 
     python3 stubs/device.py --address 127.0.0.1 [--port 80] [--override-port 700]
         [--serial SN] [--model M] [--title T] [--date "Nov 18 2016"] [--mac AA-BB-...]
-        [--bootloader] [--old578] [--init FILE]
+        [--bootloader] [--old578] [--init FILE] [--isp /dev/ttyUSB9]
+
+With --isp the board starts blank, with its serial ISP on a pseudo-terminal linked to the given
+name: its web interface answers, running the bootloader, once lpc21isp has flashed it and said go.
 """
-import argparse, datetime, json, threading, urllib.parse
+import argparse, datetime, json, os, signal, threading, tty, urllib.parse
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
 # The pages each firmware interface serves in a plain and a "2" version.
@@ -26,6 +29,7 @@ class Board:
         self.uploads = {}
         self.reboots = self.resets = 0
         self.lock = threading.Lock()
+        self.isp = None
 
     def interface(self):
         d = datetime.datetime.strptime(' '.join(self.date.split()), '%b %d %Y')
@@ -75,6 +79,134 @@ class Board:
         return self.settings_page()
 
 
+class Isp:
+    """The serial ISP of a blank board, an LPC2148 (NXP's ISP commands, echo on), as lpc21isp
+    drives it to flash a binary image: each command is checked and carried out on RAM and flash."""
+    PART_ID = 0x0402FF25
+    SECTORS = [4096] * 8 + [32768] * 14 + [4096] * 5
+    RAM = 0x40000000
+
+    def __init__(self, link):
+        self.master, self.slave = os.openpty()
+        tty.setraw(self.slave)
+        os.symlink(os.ttyname(self.slave), link)
+        self.started = threading.Event()
+        self.flash = bytearray(b'\xff' * sum(self.SECTORS))
+        self.ram = bytearray(32 * 1024)
+        self.end = 0
+        self.state, self.prepared, self.unlocked, self.write = 'sync', set(), False, None
+        threading.Thread(target=self.serve, daemon=True).start()
+
+    def flashed(self):
+        return dict(bytes=self.end, image=self.flash[:self.end].hex())
+
+    def serve(self):
+        line = b''
+        while True:
+            for c in os.read(self.master, 4096):
+                if self.state == 'sync':
+                    if c == ord('?'):
+                        self.send('Synchronized')
+                        self.state = 'synchronized'
+                elif c == ord('\n'):
+                    text = line.decode('latin-1').rstrip('\r')
+                    line = b''
+                    self.send(text, *self.answer(text))
+                else:
+                    line += bytes([c])
+
+    def send(self, *lines):
+        os.write(self.master, ''.join(str(x) + '\r\n' for x in lines).encode('latin-1'))
+
+    def sectors(self, first, last):
+        if not 0 <= first <= last < len(self.SECTORS):
+            raise ValueError(7)  # INVALID_SECTOR
+        return range(first, last + 1)
+
+    def answer(self, text):
+        if self.state == 'synchronized':
+            self.state = 'crystal' if text == 'Synchronized' else 'sync'
+            return ['OK'] if self.state == 'crystal' else []
+        if self.state == 'crystal':
+            self.state = 'command'
+            return ['OK']
+        if self.write:
+            return self.data(text)
+        try:
+            return [0] + self.command(text.split() or [''])
+        except (ValueError, TypeError) as e:
+            return [e.args[0] if isinstance(e.args[0], int) else 1]  # else INVALID_COMMAND
+
+    def command(self, words):
+        name, args = words[0], [int(w) for w in words[1:] if w.isdigit()]
+        if name == 'U':
+            self.unlocked = args == [23130]
+            if not self.unlocked:
+                raise ValueError(16)  # INVALID_CODE
+        elif name == 'K':
+            return [2, 12]
+        elif name == 'J':
+            return [self.PART_ID]
+        elif name == 'P':
+            self.prepared.update(self.sectors(*args))
+        elif name in 'ECG' and not self.unlocked:
+            raise ValueError(15)  # CMD_LOCKED
+        elif name == 'E':
+            for s in self.sectors(*args):
+                if s not in self.prepared:
+                    raise ValueError(9)  # SECTOR_NOT_PREPARED_FOR_WRITE_OPERATION
+                start = sum(self.SECTORS[:s])
+                self.flash[start:start + self.SECTORS[s]] = b'\xff' * self.SECTORS[s]
+            self.prepared.clear()
+        elif name == 'W':
+            address, count = args
+            if address % 4 or count % 4 or address < self.RAM + 0x200 or address + count > self.RAM + len(self.ram):
+                raise ValueError(13)  # ADDR_ERROR
+            self.write = dict(address=address - self.RAM, end=address - self.RAM + count, lines=0, sum=0, data=b'')
+        elif name == 'C':
+            flash, ram, count = args
+            start = ram - self.RAM
+            if flash % 256 or count not in (256, 512, 1024, 4096) or start < 0x200 or start + count > len(self.ram):
+                raise ValueError(6)  # COUNT_ERROR
+            first = next(s for s in range(len(self.SECTORS)) if sum(self.SECTORS[:s + 1]) > flash)
+            last = next(s for s in range(len(self.SECTORS)) if sum(self.SECTORS[:s + 1]) >= flash + count)
+            if not self.prepared.issuperset(self.sectors(first, last)):
+                raise ValueError(9)
+            for i in range(count):
+                self.flash[flash + i] &= self.ram[start + i]
+            self.end = max(self.end, flash + count)
+            self.prepared.clear()
+        elif name == 'G':
+            self.started.set()
+            self.state = 'sync'
+        else:
+            raise ValueError(1)
+        return []
+
+    def data(self, text):
+        """A uuencoded line of the W command, or the checksum due after 20 lines and at its end."""
+        w = self.write
+        if w['lines'] == 20 or w['address'] + len(w['data']) == w['end']:
+            good = text == str(w['sum'])
+            if good:
+                self.ram[w['address']:w['address'] + len(w['data'])] = w['data']
+                w['address'] += len(w['data'])
+            w.update(lines=0, sum=0, data=b'')
+            if w['address'] == w['end']:
+                self.write = None
+            return ['OK' if good else 'RESEND']
+        codes = [(ord(c) - 32) & 63 for c in text]
+        decoded = bytearray()
+        for i in range(1, len(codes) - 3, 4):
+            n = codes[i] << 18 | codes[i + 1] << 12 | codes[i + 2] << 6 | codes[i + 3]
+            decoded += n.to_bytes(3, 'big')
+        decoded = decoded[:codes[0]]
+        w['lines'] += 1
+        w['sum'] += sum(decoded)
+        w['data'] += decoded
+        return []
+
+
 def status(text, board):
     return ('<html><body>\n<input type=hidden id=upload_status value="%s">\n'
             '<br>MAC address: %s<br>\n</body></html>\n' % (text, board.mac))
@@ -98,7 +230,8 @@ def make_handler(board, port_name):
             b = board
             if name == 'state':
                 return 200, json.dumps(dict(running=b.running, network=b.network, init=b.init, uploads=b.uploads,
-                                            reboots=b.reboots, resets=b.resets, interface=b.interface())), 'application/json'
+                                            reboots=b.reboots, resets=b.resets, interface=b.interface(),
+                                            bootloader=b.isp and b.isp.flashed())), 'application/json'
             if name == '':
                 if b.running == 'bootloader':
                     return 200, ('<html><head><title>EVRARIA Bootloader</title></head><body>\n'
@@ -178,10 +311,26 @@ def main():
     p.add_argument('--bootloader', action='store_true', help='the board runs its bootloader')
     p.add_argument('--old578', action='store_true', help='an old 578 board, without config_settings.cgx')
     p.add_argument('--init', help='the init table the board holds')
+    p.add_argument('--isp', help='a blank board, its serial ISP linked to this name')
     a = p.parse_args()
     if not a.address.startswith('127.'):
         p.error('the stand-in serves loopback addresses only')
     board = Board(a)
+    if a.isp:
+        signal.signal(signal.SIGTERM, lambda *_: exit(0))
+        board.isp = Isp(a.isp)
+        try:
+            print('blank board, serial ISP on %s' % a.isp, flush=True)
+            board.isp.started.wait()
+            board.running = 'bootloader'
+            serve(board, a)
+        finally:
+            os.remove(a.isp)
+    else:
+        serve(board, a)
+
+
+def serve(board, a):
     servers = [ThreadingHTTPServer((a.address, port), make_handler(board, name))
                for port, name in ((a.port, 'http'), (a.override_port, 'override'))]
     for s in servers[1:]:

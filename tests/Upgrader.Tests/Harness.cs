@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -32,6 +34,8 @@ namespace Upgrader.Tests
             Settings["CanonicalDefaultIP"] = "127.0.0.253";
             Settings["CurrentMode"] = mode;
             Settings["WorkingFolder"] = Folder;
+            // A stored port would be opened at start: never the machine's own serial ports.
+            Settings["ComPort"] = "";
             Directory.CreateDirectory(Folder);
             Form = new Form1(new string[0]);
             Form.Show();
@@ -67,7 +71,10 @@ namespace Upgrader.Tests
             return !(bool)Call("VerifyUpgradeSuite") && (bool)Call("copy_over_upgrade_files");
         }
 
-        /// <summary>Starts the upgrade as Go does and pumps the window until it is over.</summary>
+        /// <summary>
+        /// Starts the upgrade as Go does and pumps the window until it is over. A message box
+        /// that the upgrade shows is answered with OK, and its text kept in Messages.
+        /// </summary>
         public void RunUpgrade(string address)
         {
             Get<TextBox>("ipAddressCtrl").Text = address;
@@ -76,10 +83,17 @@ namespace Upgrader.Tests
             while (worker.IsAlive)
             {
                 Application.DoEvents();
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToArray())
+                {
+                    Messages.Add((string)box.GetType().GetField("msgbox_text", Any).GetValue(box));
+                    box.BeginInvoke((MethodInvoker)(() => box.AcceptButton.PerformClick()));
+                }
                 Thread.Sleep(20);
             }
             Application.DoEvents();
         }
+
+        public readonly List<string> Messages = new List<string>();
 
         public void Dispose()
         {
@@ -119,17 +133,26 @@ namespace Upgrader.Tests
             process = Process.Start(new ProcessStartInfo("python3",
                 "\"" + Path.Combine(Window.Root, "stubs", "device.py") + "\" --address " + address + " " + string.Join(" ", options))
             { UseShellExecute = false });
+            // A blank board (--isp) answers on its serial port only, until it is flashed.
+            int isp = Array.IndexOf(options, "--isp");
             for (int i = 0; i < 100; i++)
             {
                 try
                 {
-                    new TcpClient(address, 80).Close();
-                    return;
+                    if (isp < 0)
+                    {
+                        new TcpClient(address, 80).Close();
+                        return;
+                    }
+                    if (File.Exists(options[isp + 1]))
+                    {
+                        return;
+                    }
                 }
                 catch (SocketException)
                 {
-                    Thread.Sleep(100);
                 }
+                Thread.Sleep(100);
             }
             throw new TimeoutException("board stand-in did not start on " + address);
         }
@@ -157,15 +180,19 @@ namespace Upgrader.Tests
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "suite_" + Guid.NewGuid().ToString("N"));
         public string File { get { return Path.Combine(Folder, "suite.xml"); } }
 
-        public Suite(string init, string clobber = "[{name:brightness}]")
+        public Suite(string init, string clobber = "[{name:brightness}]", byte[] bootloader = null)
         {
             Directory.CreateDirectory(Folder);
+            if (bootloader != null)
+            {
+                System.IO.File.WriteAllBytes(Path.Combine(Folder, "boot.bin"), bootloader);
+            }
             System.IO.File.Copy(Window.Data("firmware_314.bin"), Path.Combine(Folder, "fw.bin"));
             System.IO.File.WriteAllBytes(Path.Combine(Folder, "fpga.bit"), new byte[3000]);
             System.IO.File.WriteAllText(Path.Combine(Folder, "dict.txt"), "dictionary 2.1\n");
             System.IO.File.WriteAllText(Path.Combine(Folder, "init.txt"), init);
             System.IO.File.WriteAllText(Path.Combine(Folder, "clobber.txt"), clobber);
-            System.IO.File.WriteAllText(File, "<Suite Major=\"2\" Minor=\"1\" Revision=\"5\"><Firmware>fw.bin</Firmware>" +
+            System.IO.File.WriteAllText(File, "<Suite Major=\"2\" Minor=\"1\" Revision=\"5\">" + (bootloader != null ? "<Bootloader>boot.bin</Bootloader>" : "") + "<Firmware>fw.bin</Firmware>" +
                 "<FPGA>fpga.bit</FPGA><DictTable>dict.txt</DictTable><InitTable>init.txt</InitTable><Clobber>clobber.txt</Clobber></Suite>");
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using ConfigHelperLib;
 using Xunit;
@@ -31,6 +32,37 @@ namespace Upgrader.Tests
                     Assert.Contains("\"init\": \"[\\n{name:ip_mode,value:dhcp}\\n{name:brightness,value:50}\\n{name:new_setting,value:7}\\n{name:board_only,value:1}\\n]\\n\"", state);
                     Assert.Contains("\"reboots\": 2", state);
                     Assert.Contains("\"resets\": 0", state);
+                }
+            }
+        }
+
+        [Fact]
+        public void InitialInstallationFlashesTheBootloaderOverSerialThenInstallsTheSuite()
+        {
+            byte[] bootloader = new byte[5000];
+            new Random(7).NextBytes(bootloader);
+            using (Suite suite = new Suite(SuiteInit, bootloader: bootloader))
+            {
+                string port = Path.Combine(suite.Folder, "ttyUSB9");
+                using (Board board = new Board("127.0.0.254", "--isp", port))
+                using (Window w = new Window(0))
+                {
+                    Assert.True(w.SelectSuite(suite.File));
+                    w.Set("COMPort", port);
+                    w.RunUpgrade("127.0.0.29");
+
+                    Assert.Contains("Boot loader successfully installed", w.Log);
+                    Assert.Contains("Bootloader currently running", w.Log);
+                    Assert.Contains("Software Suite has been successfully installed", w.Log);
+                    Assert.Equal(new[] { "Inappropriate ioctl for device" }, w.Messages.Distinct());
+                    string state = board.State;
+                    Assert.Contains("\"firmware\": {\"bytes\": 512", state);
+                    // lpc21isp writes the vector checksum at 0x14; the rest is the suite's bootloader.
+                    string image = System.Text.RegularExpressions.Regex.Match(state, "\"image\": \"(\\w*)\"").Groups[1].Value;
+                    byte[] flash = Enumerable.Range(0, bootloader.Length).Select(i => Convert.ToByte(image.Substring(2 * i, 2), 16)).ToArray();
+                    Array.Clear(flash, 0x14, 4);
+                    Array.Clear(bootloader, 0x14, 4);
+                    Assert.Equal(bootloader, flash);
                 }
             }
         }
