@@ -10,7 +10,7 @@ scripts read and change. GET /state shows that state as JSON.
 With --isp the board starts blank, with its serial ISP on a pseudo-terminal linked to the given
 name: its web interface answers, running the bootloader, once lpc21isp has flashed it and said go.
 """
-import argparse, datetime, json, os, signal, threading, tty, urllib.parse
+import argparse, bisect, datetime, itertools, json, os, signal, threading, tty, urllib.parse
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
 # The pages each firmware interface serves in a plain and a "2" version.
@@ -84,6 +84,7 @@ class Isp:
     drives it to flash a binary image: each command is checked and carried out on RAM and flash."""
     PART_ID = 0x0402FF25
     SECTORS = [4096] * 8 + [32768] * 14 + [4096] * 5
+    STARTS = list(itertools.accumulate([0] + SECTORS))  # each sector's start, then the end of flash
     RAM = 0x40000000
 
     def __init__(self, link):
@@ -91,7 +92,7 @@ class Isp:
         tty.setraw(self.slave)
         os.symlink(os.ttyname(self.slave), link)
         self.started = threading.Event()
-        self.flash = bytearray(b'\xff' * sum(self.SECTORS))
+        self.flash = bytearray(b'\xff' * self.STARTS[-1])
         self.ram = bytearray(32 * 1024)
         self.end = 0
         self.state, self.prepared, self.unlocked, self.write = 'sync', set(), False, None
@@ -155,8 +156,7 @@ class Isp:
             for s in self.sectors(*args):
                 if s not in self.prepared:
                     raise ValueError(9)  # SECTOR_NOT_PREPARED_FOR_WRITE_OPERATION
-                start = sum(self.SECTORS[:s])
-                self.flash[start:start + self.SECTORS[s]] = b'\xff' * self.SECTORS[s]
+                self.flash[self.STARTS[s]:self.STARTS[s + 1]] = b'\xff' * self.SECTORS[s]
             self.prepared.clear()
         elif name == 'W':
             address, count = args
@@ -168,8 +168,7 @@ class Isp:
             start = ram - self.RAM
             if flash % 256 or count not in (256, 512, 1024, 4096) or start < 0x200 or start + count > len(self.ram):
                 raise ValueError(6)  # COUNT_ERROR
-            first = next(s for s in range(len(self.SECTORS)) if sum(self.SECTORS[:s + 1]) > flash)
-            last = next(s for s in range(len(self.SECTORS)) if sum(self.SECTORS[:s + 1]) >= flash + count)
+            first, last = (bisect.bisect_right(self.STARTS, a) - 1 for a in (flash, flash + count - 1))
             if not self.prepared.issuperset(self.sectors(first, last)):
                 raise ValueError(9)
             for i in range(count):
