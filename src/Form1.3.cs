@@ -442,8 +442,8 @@ namespace DalteVel
                 check_logs();
 
                 setInputWidgetStates();
-                // Disarms the progress timer; _timer_Tick re-arms it at the end of each tick, so
-                // it has to be stopped here.
+                // Disarms the progress timer; _timer_Tick re-arms it at the end of each tick while
+                // InUpgradeLoop is set, so it has to be stopped here and the flag cleared.
                 _timer.Change(Timeout.Infinite, Timeout.Infinite);
 
                 InUpgradeLoop = false;
@@ -727,9 +727,12 @@ namespace DalteVel
                 // nothing seriously wrong here.
             }
 
-            // Re-arms the timer after each tick, including ticks that threw. Only the finally
-            // block in UPGRADE_ALL disarms it.
-            _timer.Change(500, 500);
+            // Re-arms the timer for one more tick, including after ticks that threw, until the
+            // finally block in UPGRADE_ALL disarms it and clears InUpgradeLoop.
+            if (InUpgradeLoop)
+            {
+                _timer.Change(500, Timeout.Infinite);
+            }
         }
 
         private void free_up_com_port()
@@ -1190,13 +1193,16 @@ namespace DalteVel
         void start_upgrade_thread()
         {
             rtbLog.Clear();
+            // Set here as well, so that the timer's first tick already sees the run in progress.
+            InUpgradeLoop = true;
             // Upgrade work runs off the UI thread so the form stays responsive and the serial
             // output keeps updating.
             _thread = new Thread(UPGRADE_ALL);
-            _thread.Start();
             // The due time 0 with an infinite period fires once at once; each tick then re-arms
-            // itself.
+            // itself. The timer exists before the thread starts, so the thread's finally block
+            // always disarms this run's timer.
             _timer = new System.Threading.Timer((_) => _timer_Tick(), null, 0, Timeout.Infinite);
+            _thread.Start();
         }
 
         private void clearErrButton_Click(object sender, EventArgs e)
