@@ -883,9 +883,10 @@ namespace DalteVel
             try
             {
                 // DataReceived fires on a worker thread, so the read and the text-box update are
-                // moved to the UI thread. Invoke blocks until that is done, and exceptions during
-                // shutdown are swallowed.
-                this.Invoke(new SerialPortRecieveCallbackDelegate(SerialPortRecieveCallback));
+                // queued to the UI thread. BeginInvoke does not wait for them, so closing the port
+                // on the UI thread never waits on this handler. Exceptions during shutdown are
+                // swallowed.
+                this.BeginInvoke(new SerialPortRecieveCallbackDelegate(SerialPortRecieveCallback));
             }
             catch { }
         }
