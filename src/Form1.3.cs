@@ -1134,8 +1134,9 @@ namespace DalteVel
                     // copied into the working folder.
                     goButton.Enabled = true;
                 }
-                catch
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message);
                 }
             }
         }
