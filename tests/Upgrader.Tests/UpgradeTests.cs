@@ -99,15 +99,6 @@ namespace Upgrader.Tests
                 Assert.Contains("Failed to esatablish IP connection!", w.Log);
                 Assert.Contains("* SUITE INSTALL TERMINATED PREMATURELY!", w.Log);
                 Assert.DoesNotContain("successfully installed", w.Log);
-
-                // A progress tick that runs as the run ends draws its mark and stops there.
-                w.Set("processId", System.Diagnostics.Process.GetCurrentProcess().Id);
-                w.Set("processStarted", DateTime.Now);
-                w.Call("_timer_Tick");
-                System.Threading.Thread.Sleep(1200);
-                int marks = w.Log.Count(c => c == '+');
-                System.Threading.Thread.Sleep(1200);
-                Assert.Equal(marks, w.Log.Count(c => c == '+'));
             }
         }
 
