@@ -1200,10 +1200,11 @@ namespace DalteVel
             // Upgrade work runs off the UI thread so the form stays responsive and the serial
             // output keeps updating.
             _thread = new Thread(UPGRADE_ALL);
-            // The due time 0 with an infinite period fires once at once; each tick then re-arms
-            // itself. The timer exists before the thread starts, so the thread's finally block
-            // always disarms this run's timer.
-            _timer = new System.Threading.Timer((_) => _timer_Tick(), null, 0, Timeout.Infinite);
+            // The timer is assigned disarmed, then armed with the due time 0 and an infinite
+            // period, which fires once at once; each tick then re-arms itself. So both the tick
+            // and the finally block of the thread, started only after this, use this run's timer.
+            _timer = new System.Threading.Timer((_) => _timer_Tick(), null, Timeout.Infinite, Timeout.Infinite);
+            _timer.Change(0, Timeout.Infinite);
             _thread.Start();
         }
 
