@@ -694,9 +694,9 @@ namespace DalteVel
                             DisplayErrMsgAndScroll(FW_INTERFACE_ERROR_MSG, false, true);
                             break;
                         }
-                    // Interface1 takes the address as ip:port and gets no override port. The other
-                    // interfaces take the IP, port and override port as separate arguments.
-                    case FirmwareUploadInterfaceVersion.Interface1:
+                    // V2016_FEB_29 takes the address as ip:port and gets no override port. The
+                    // other interfaces take the IP, port and override port as separate arguments.
+                    case FirmwareUploadInterfaceVersion.V2016_FEB_29:
                         {
                             int timeout = greaterOf(120000, attempts, httpTimeout);
                             retVal = GetOutputFromBatchFile(timeout, ScriptdPath, "firmware_upload2.bat",
@@ -705,7 +705,7 @@ namespace DalteVel
                             find_mac_address();
                             break;
                         }
-                    case FirmwareUploadInterfaceVersion.Interface2:
+                    case FirmwareUploadInterfaceVersion.LEGACY:
                         {
                             int timeout = greaterOf(120000, attempts, httpTimeout);
                             retVal = GetOutputFromBatchFile(timeout, ScriptdPath, "firmware_upload.bat",
@@ -714,7 +714,7 @@ namespace DalteVel
                             find_mac_address();
                             break;
                         }
-                    case FirmwareUploadInterfaceVersion.Interface3:
+                    case FirmwareUploadInterfaceVersion.V2016_NOV_18:
                         {
                             int timeout = greaterOf(120000, attempts, httpTimeout);
                             retVal = GetOutputFromBatchFile(timeout, ScriptdPath, "firmware_upload.bat",
@@ -785,21 +785,21 @@ namespace DalteVel
                         DisplayErrMsgAndScroll(FW_INTERFACE_ERROR_MSG, false, true);
                         break;
                     }
-                case FirmwareUploadInterfaceVersion.Interface1:
+                case FirmwareUploadInterfaceVersion.V2016_FEB_29:
                     {
                         int timeout = greaterOf(240000, attempts, httpTimeout);
                         retVal = GetOutputFromBatchFile(timeout, ScriptdPath, "fpga_upload2.bat", 
                             FPGA + " " + this.IPAddress + ":" + this.port + " " + attempts + " " + httpTimeout + " " + preseve_settings_string);
                         break;
                     }
-                case FirmwareUploadInterfaceVersion.Interface2:
+                case FirmwareUploadInterfaceVersion.LEGACY:
                     {
                         int timeout = greaterOf(240000, attempts, httpTimeout);
                         retVal = GetOutputFromBatchFile(timeout, ScriptdPath, "fpga_upload.bat",
                             FPGA + " " + this.IPAddress + ":" + this.port + " " + attempts + " " + httpTimeout + " " + preseve_settings_string);
                         break;
                     }
-                case FirmwareUploadInterfaceVersion.Interface3:
+                case FirmwareUploadInterfaceVersion.V2016_NOV_18:
                     {
                         int timeout = greaterOf(240000, attempts, httpTimeout);
                         retVal = GetOutputFromBatchFile(timeout, ScriptdPath, "fpga_upload.bat",
