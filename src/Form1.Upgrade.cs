@@ -317,7 +317,7 @@ namespace DalteVel
                 }
                 
                 // final dance
-                bool self_vote_count_shows_ip_settings_will_changed = false;
+                bool ip_settings_may_change = false;
                 // Cleared before the reboot so that only an address reported during this run can
                 // replace IPAddress.
                 ip_address_after_reboot = null;
@@ -331,7 +331,7 @@ namespace DalteVel
                         // fails. Driver upgrades and batch runs never set the flag.
                         if (currentMode == Mode.INITIAL_INSTALLATION_MODE || !check_network_settings())
                         {
-                            self_vote_count_shows_ip_settings_will_changed = true;
+                            ip_settings_may_change = true;
                             DisplayLogMsgAndScroll("Ambiguity in determining what IP settings will be after reboot", true, true);
                         }
                     }
@@ -359,7 +359,7 @@ namespace DalteVel
                     // settings were expected to change; otherwise the run carries on to the merge.
                     if (!verify_connectivity(IPAddress, 5))
                     {
-                        if (self_vote_count_shows_ip_settings_will_changed)
+                        if (ip_settings_may_change)
                         {
                             if (currentMode == Mode.INITIAL_INSTALLATION_MODE)
                             {

@@ -465,11 +465,11 @@ namespace DalteVel
                     list_str = list_str.Remove(i1);
                 }
             }
-            int indexToShort = 0;
+            int searchStart = 0;
             // Each value after a colon, ending at the nearer of "," and "}", must not contain an
             // inner space, because all spaces are removed below and would silently join words. A
             // colon with no "}" after it is not checked.
-            while (-1 != (i1 = list_str.IndexOf(":", indexToShort)))
+            while (-1 != (i1 = list_str.IndexOf(":", searchStart)))
             {
                 int i2 = list_str.IndexOf(",", i1);
                 int i3 = list_str.IndexOf("}", i1);
@@ -492,7 +492,7 @@ namespace DalteVel
                         return "Invalid space in setting <" + sub + "> in init file " + list_name + ".";
                     }
                 }
-                indexToShort = i1;
+                searchStart = i1;
             }
             // After this step each entry ends in "},\n". For example, "[{a:1},{b:2}]" becomes
             // "[{a:1},\n{b:2},\n]".
@@ -566,14 +566,14 @@ namespace DalteVel
         {
 
             this.annotate_loggers("Init download");
-            String git_string = "";
+            String serial_separator = "";
             // The serial number is separated by "_" only when present. The timestamp keeps each
             // download's file name distinct.
             if (serial_number.Length > 0)
             {
-                git_string = "_";
+                serial_separator = "_";
             }
-			this.init_file_name = "downloaded_init_" + DateTime.Now.ToString("yyyy_M_dd__HH_mm_ss") + git_string + serial_number + ".txt";
+			this.init_file_name = "downloaded_init_" + DateTime.Now.ToString("yyyy_M_dd__HH_mm_ss") + serial_separator + serial_number + ".txt";
             DisplayLogMsgAndScroll(String.Format("Init download started at {0:hh:mm:ss}", DateTime.Now), true,true);
             RC retVal = GetOutputFromBatchFile(60000, ScriptdPath, "init_download.bat", this.IPAddress + ":" + this.port + " " + init_file_name);
             if (RC.OK == retVal)
