@@ -81,7 +81,7 @@ namespace DalteVel
 
             if (!initPresent)
             {
-                DisplayLogMsgAndScroll(String.Format("No Init File detected on this board..."), true, true);
+                DisplayLogMsgAndScroll("No Init File detected on this board...", true, true);
             }
 
             if (preserve_settings())
@@ -98,9 +98,9 @@ namespace DalteVel
                 // merge them into one list
                 // write the merged init-file
 
-                DisplayLogMsgAndScroll(String.Format("Preserving settings..."), true, false);
+                DisplayLogMsgAndScroll("Preserving settings...", true, false);
 
-                DisplayLogMsgAndScroll(String.Format("Merging init tables ..."), true, false);
+                DisplayLogMsgAndScroll("Merging init tables ...", true, false);
 
                 sr = new StreamReader(workingFolder + "\\" + InitTable);
                 String s_init = sr.ReadToEnd();
@@ -164,7 +164,7 @@ namespace DalteVel
                 // write the manufacturing-supplied init-file as-is
                 //
 
-                DisplayLogMsgAndScroll(String.Format("Not preserving settings..."), true, false);
+                DisplayLogMsgAndScroll("Not preserving settings...", true, false);
 
                 FileInfo fi = new FileInfo(workingFolder + "\\" + InitTable);
                 // Without preserving settings, the expected size is the on-disk byte length of the
@@ -506,7 +506,7 @@ namespace DalteVel
         private void getSerialNumber()
         {
             annotate_loggers("Attempting to determine serial number");
-            DisplayLogMsgAndScroll(String.Format("Attempting to determine serial number ..."), true, false);
+            DisplayLogMsgAndScroll("Attempting to determine serial number ...", true, false);
 
             RC rc = GetOutputFromBatchFile(60000, ScriptdPath, "get_sn_from_support_page.bat", IPAddress + ":" + port);
 
@@ -526,7 +526,7 @@ namespace DalteVel
                 }
             }
 
-            DisplayLogMsgAndScroll(String.Format("Serial number: <" + serial_number + ">"), false, true);
+            DisplayLogMsgAndScroll("Serial number: <" + serial_number + ">", false, true);
         }
 
 
@@ -539,7 +539,7 @@ namespace DalteVel
             CPUInfo.CurrentFirmwareWEBInterfaceForUpload = FirmwareUploadInterfaceVersion.Unknown;
 
             annotate_loggers("Determining firmware upload interface");
-            DisplayLogMsgAndScroll(String.Format("Determining firmware upload interface ..."), true, false);
+            DisplayLogMsgAndScroll("Determining firmware upload interface ...", true, false);
 
             RC rc = GetOutputFromBatchFile(60000, ScriptdPath, "get_sn_from_support_page.bat", IPAddress + ":" + port);
             if (RC.OK != rc)
@@ -610,7 +610,7 @@ namespace DalteVel
             // a page title containing IG314-IPGP552 signifies a 314/552 board
             //
             annotate_loggers("Checking for 314/552 board");
-            DisplayLogMsgAndScroll(String.Format("Checking for 314/552 board ..."), true, false);
+            DisplayLogMsgAndScroll("Checking for 314/552 board ...", true, false);
 
             RC rc = GetOutputFromBatchFile(60000, ScriptdPath, "get_sn_from_support_page.bat", IPAddress + ":" + port);
 
@@ -622,7 +622,7 @@ namespace DalteVel
                 b = identifier.Contains("IG314-IPGP552");
             }
 
-            DisplayLogMsgAndScroll(String.Format("Check for 314/552 board returned " + b), true, false);
+            DisplayLogMsgAndScroll("Check for 314/552 board returned " + b, true, false);
             return b;
         }
 
@@ -671,7 +671,7 @@ namespace DalteVel
         private bool verify_app_or_bootloader()
         {
             annotate_loggers("Verifying whether App or Bootloader running");
-            DisplayLogMsgAndScroll(String.Format("Verifying whether App or Bootloader running ..."), true, false);
+            DisplayLogMsgAndScroll("Verifying whether App or Bootloader running ...", true, false);
 
             RC rc = GetOutputFromBatchFile(60000, ScriptdPath, "verify_app_or_bootloader.bat", IPAddress + ":" + port);
 
@@ -805,7 +805,7 @@ namespace DalteVel
             string settings_page = "config_settings.cgx";
 
             annotate_loggers("Verifying IP saved in flash");
-            DisplayLogMsgAndScroll(String.Format("Verifying IP saved in flash"), true, false);
+            DisplayLogMsgAndScroll("Verifying IP saved in flash", true, false);
 
             // The newer settings pages are tried first; if that request fails the board is treated
             // as the old 578 codebase and the old page is tried.
@@ -972,7 +972,7 @@ namespace DalteVel
                 TcpClient tcpc = new TcpClient();
                 // The connect runs in the background and is polled every 90 ms for 20 rounds,
                 // allowing about 1.8 seconds per attempt.
-                tcpc.BeginConnect(host, Convert.ToInt32(port), null, null);
+                tcpc.BeginConnect(host, port, null, null);
                 for (int i = 0; i < 20; i++)
                 {
                     Thread.Sleep(90);
@@ -999,7 +999,7 @@ namespace DalteVel
                     {
                         Color previous_color = this.rtbLog.SelectionColor;
                         this.rtbLog.SelectionColor = Color.Red;
-                        this.rtbLog.AppendText(string.Format("{0}", "+"));
+                        this.rtbLog.AppendText("+");
                         this.rtbLog.SelectionColor = previous_color;
                     });
                 }
@@ -1021,9 +1021,7 @@ namespace DalteVel
             // check.
             if (upgradeDriverCheckBox.Checked)
             {
-                string ip = requestedIP;
-                last_working_ip = ip;
-                IPAddress = ip;
+                last_working_ip = IPAddress = requestedIP;
                 return true;
             }
             else
@@ -1044,9 +1042,7 @@ namespace DalteVel
                     flush_arp_cache();
                     if (verify_connectivity(ip_list[i], attempts) == true)
                     {
-                        string ip = ip_list[i];
-                        last_working_ip = ip;
-                        IPAddress = ip;
+                        last_working_ip = IPAddress = ip_list[i];
                         return true;
                     }
                 }

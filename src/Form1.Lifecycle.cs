@@ -7,8 +7,6 @@ using System.Security;
 using ConfigHelperLib;
 using System.Net.Sockets;
 
-using Convert = System.Convert;
-
 namespace DalteVel
 {
     public partial class Form1 : Form

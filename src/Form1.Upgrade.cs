@@ -244,7 +244,7 @@ namespace DalteVel
                 }
 
                 // install remaining after code-upgrade packages in appropriate order.
-                DisplayLogMsgAndScroll(String.Format("Verifying installed firmware ..."), true, true);
+                DisplayLogMsgAndScroll("Verifying installed firmware ...", true, true);
                 // The firmware update interface is looked up again because the firmware behind it
                 // has just been replaced.
                 if (!FindFirmwareUpdateInterface())
@@ -706,7 +706,7 @@ namespace DalteVel
                                 {
                                     System.Drawing.Color savecolor = this.rtbLog.SelectionColor;
                                     this.rtbLog.SelectionColor = System.Drawing.Color.Red;
-                                    this.rtbLog.AppendText(String.Format("{0}", "+"));
+                                    this.rtbLog.AppendText("+");
                                     this.rtbLog.SelectionColor = savecolor;
                                 };
                                 // BeginInvoke queues the append without blocking the timer thread.
