@@ -34,7 +34,7 @@ namespace DalteVel
             // These offsets are class fields set here for every call. Code run after this method
             // reads the layout chosen for the last evaluated file.
             DESCRIPTION_STRING_OFFSET = FW_INFO_OFFSET;
-            FILE_SIZE_OFFSET = FW_INFO_OFFSET + 56;
+            FILE_SIZE_OFFSET = FW_INFO_OFFSET + DESCRIPTION_STRING_LENTH;
             CRC_OFFSET = FW_INFO_OFFSET + 60;
             uint part_number = BitConverter.ToUInt32(fileContentArray, PART_NUMBER_OFFSET);
             DisplayLogMsgAndScroll("Part Number=" + part_number, true, true);
